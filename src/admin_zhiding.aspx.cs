@@ -1,0 +1,185 @@
+using System;
+using System.Configuration;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using System.Data.SqlClient;
+
+public partial class admin_admin_zhiding : System.Web.UI.Page
+{
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        HttpCookie cookie = Request.Cookies["gwd"];
+        if (cookie != null)
+        {
+            //数据库连接
+            string connectionString = ConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
+            string username = cookie.Values["name"];
+            SqlConnection conn = new SqlConnection(connectionString);
+            string sql1 = "SELECT count(*) FROM admin where name=@name";
+            SqlCommand objCommand1 = new SqlCommand(sql1, conn);
+            objCommand1.Parameters.AddWithValue("@name", username ?? "");
+            conn.Open();
+            int count1 = Convert.ToInt32(objCommand1.ExecuteScalar());
+            conn.Close();
+            if (count1 > 0)
+            {
+                Response.Write("");
+            }
+            else
+            {
+                Response.Redirect("admin_login.aspx");
+            }
+            cookie.Expires = DateTime.Now.AddHours(5);//给cookie续期
+        }
+        else
+        {
+            Response.Redirect("admin_login.aspx");
+        }
+    }
+
+    //删除
+    protected void Button1_Click(object sender, EventArgs e)
+    {
+        //数据库连接
+        string connectionString = ConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
+        SqlConnection conn = new SqlConnection(connectionString);
+        try
+        {
+            for (int i = 0; i < GridView1.Rows.Count; i++)
+            {
+                CheckBox checkbox = (CheckBox)GridView1.Rows[i].FindControl("CheckBox1");
+                if (checkbox.Checked)
+                {
+                    SqlCommand cmd = new SqlCommand("delete from wenzhang where id=@id", conn);
+                    cmd.Parameters.AddWithValue("@id", GridView1.DataKeys[i].Value);
+                    conn.Open();
+                    cmd.ExecuteNonQuery();
+                    conn.Close();
+                }
+            }
+            Response.Redirect("admin_zhiding.aspx");
+        }
+        catch
+        {
+            Response.Write("<script language='javascript'>alert('删除失败!') </script>");
+        }
+    }
+    //推荐
+    protected void Button2_Click(object sender, EventArgs e)
+    {
+        //数据库连接
+        string connectionString = ConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
+        SqlConnection conn = new SqlConnection(connectionString);
+        try
+        {
+            for (int i = 0; i < GridView1.Rows.Count; i++)
+            {
+                CheckBox checkbox = (CheckBox)GridView1.Rows[i].FindControl("CheckBox1");
+                if (checkbox.Checked)
+                {
+                    SqlCommand cmd = new SqlCommand("UPDATE wenzhang SET tui = @tui where id=@id", conn);
+                    cmd.Parameters.Add("@tui", '0');
+                    cmd.Parameters.AddWithValue("@id", GridView1.DataKeys[i].Value);
+                    conn.Open();
+                    cmd.ExecuteNonQuery();
+                    conn.Close();
+                }
+            }
+            Response.Redirect("admin_zhiding.aspx");
+        }
+        catch
+        {
+            Response.Write("<script language='javascript'>alert('删除失败!') </script>");
+        }
+    }
+
+    //置顶
+    protected void Button3_Click(object sender, EventArgs e)
+    {
+        //数据库连接
+        string connectionString = ConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
+        SqlConnection conn = new SqlConnection(connectionString);
+        try
+        {
+            for (int i = 0; i < GridView1.Rows.Count; i++)
+            {
+                CheckBox checkbox = (CheckBox)GridView1.Rows[i].FindControl("CheckBox1");
+                if (checkbox.Checked)
+                {
+                    SqlCommand cmd = new SqlCommand("UPDATE wenzhang SET ding = @ding where id=@id", conn);
+                    cmd.Parameters.Add("@ding", '0');
+                    cmd.Parameters.AddWithValue("@id", GridView1.DataKeys[i].Value);
+                    conn.Open();
+                    cmd.ExecuteNonQuery();
+                    conn.Close();
+                }
+            }
+            Response.Redirect("admin_zhiding.aspx");
+        }
+        catch
+        {
+            Response.Write("<script language='javascript'>alert('删除失败!') </script>");
+        }
+    }
+    protected void Button4_Click(object sender, EventArgs e)
+    {
+        //数据库连接
+        string connectionString = ConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
+        SqlConnection conn = new SqlConnection(connectionString);
+        try
+        {
+            for (int i = 0; i < GridView1.Rows.Count; i++)
+            {
+                CheckBox checkbox = (CheckBox)GridView1.Rows[i].FindControl("CheckBox1");
+                if (checkbox.Checked)
+                {
+                    SqlCommand cmd = new SqlCommand("UPDATE wenzhang SET tui = @tui where id=@id", conn);
+                    cmd.Parameters.Add("@tui", '1');
+                    cmd.Parameters.AddWithValue("@id", GridView1.DataKeys[i].Value);
+                    conn.Open();
+                    cmd.ExecuteNonQuery();
+                    conn.Close();
+                }
+            }
+            Response.Redirect("admin_zhiding.aspx");
+        }
+        catch
+        {
+            Response.Write("<script language='javascript'>alert('删除失败!') </script>");
+        }
+    }
+
+    protected void Button5_Click(object sender, EventArgs e)
+    {
+        //数据库连接
+        string connectionString = ConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
+        SqlConnection conn = new SqlConnection(connectionString);
+        try
+        {
+            for (int i = 0; i < GridView1.Rows.Count; i++)
+            {
+                CheckBox checkbox = (CheckBox)GridView1.Rows[i].FindControl("CheckBox1");
+                if (checkbox.Checked)
+                {
+                    SqlCommand cmd = new SqlCommand("UPDATE wenzhang SET ding = @ding where id=@id", conn);
+                    cmd.Parameters.Add("@ding", '1');
+                    cmd.Parameters.AddWithValue("@id", GridView1.DataKeys[i].Value);
+                    conn.Open();
+                    cmd.ExecuteNonQuery();
+                    conn.Close();
+                }
+            }
+            Response.Redirect("admin_zhiding.aspx");
+        }
+        catch
+        {
+            Response.Write("<script language='javascript'>alert('删除失败!') </script>");
+        }
+    }
+
+   
+}
