@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="yanzhengma.aspx.cs" Inherits="admin_yanzhengma" %>
