@@ -61,9 +61,9 @@ public class Browser
         return (Regex.Match(row.Value, "name=\"([^\"]*CheckBox1)\"").Groups[1].Value, "on");
     }
 
-    // The address of the first link whose text is the given one.
-    public string Link(string text) =>
-        WebUtility.HtmlDecode(Regex.Match(Html, $"<a [^>]*href=\"([^\"]*)\"[^>]*>{Regex.Escape(text)}</a>").Groups[1].Value);
+    // The address of the first link with the text whose address holds the given part.
+    public string Link(string text, string part = "") =>
+        Regex.Matches(Html, $"<a [^>]*href=\"([^\"]*)\"[^>]*>{Regex.Escape(text)}</a>").Select(m => WebUtility.HtmlDecode(m.Groups[1].Value)).First(href => href.Contains(part));
 
     public string Field(string name) => Form()[name];
 
