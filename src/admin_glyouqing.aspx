@@ -1,0 +1,23 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="admin_admin_glyouqing.aspx.cs" Inherits="admin_admin_glyouqing" %>
+<!DOCTYPE html>
+<html>
+<head><title>管理友情链接</title></head>
+<body>
+<form id="form1" runat="server">
+<asp:GridView ID="GridView1" runat="server" DataSourceID="SqlDataSource1" DataKeyNames="id" AutoGenerateColumns="False">
+<Columns>
+<asp:TemplateField><ItemTemplate><asp:CheckBox ID="CheckBox1" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:HyperLinkField DataTextField="name" HeaderText="名称" DataNavigateUrlFields="id" DataNavigateUrlFormatString="admin_xgyouqing.aspx?id={0}" />
+<asp:BoundField DataField="lianjie" HeaderText="链接" />
+<asp:BoundField DataField="img" HeaderText="图片" />
+<asp:BoundField DataField="tu" HeaderText="图片链接" />
+<asp:BoundField DataField="ding" HeaderText="置顶" />
+</Columns>
+</asp:GridView>
+<asp:Button ID="Button1" runat="server" Text="删除" OnClick="Button1_Click" />
+<asp:Button ID="Button2" runat="server" Text="置顶" OnClick="Button2_Click" />
+<asp:Button ID="Button3" runat="server" Text="取消置顶" OnClick="Button3_Click" />
+<asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:Pubs %>" SelectCommand="SELECT * FROM youqing" />
+</form>
+</body>
+</html>
