@@ -8,6 +8,7 @@ fastcgi=$((port + 1))
 dbport=$(grep -o '127.0.0.1,[0-9]*' src/web.config | cut -d, -f2)
 dotnet build --nologo -v q
 run=$(mktemp -d)
+chmod 755 "$run" # nginx's workers keep request bodies under it
 trap 'kill $(jobs -p) 2>/dev/null; rm -rf "$run"' EXIT
 dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll "$dbport" src/App_Data/site.db &
 fastcgi-mono-server4 /applications=/:"$PWD/src/" /socket=tcp:127.0.0.1:$fastcgi &

@@ -18,6 +18,7 @@ public class SiteFixture : IDisposable
 
     public SiteFixture()
     {
+        File.SetUnixFileMode(dir, (UnixFileMode)0b111_101_101); // nginx's workers keep request bodies under it
         var root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "Site.slnx"))) root = Path.GetDirectoryName(root);
         foreach (var file in Directory.GetFiles(Path.Combine(root, "src"), "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".db")))
