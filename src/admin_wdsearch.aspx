@@ -1,0 +1,33 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="admin_wdsearch.aspx.cs" Inherits="admin_admin_wdsearch" %>
+<%@ Register Assembly="StubControls" Namespace="StubControls" TagPrefix="stub" %>
+<!DOCTYPE html>
+<html>
+<head><title>搜索文章</title></head>
+<body>
+<form id="form1" runat="server">
+栏目 <asp:DropDownList ID="DropDownList1" runat="server" AutoPostBack="True" OnSelectedIndexChanged="DropDownList1_SelectedIndexChanged" />
+<asp:DropDownList ID="DropDownList2" runat="server" />
+<asp:Button ID="Button6" runat="server" Text="栏目搜索" OnClick="Button6_Click" />
+标题 <asp:TextBox ID="TextBox1" runat="server" />
+<asp:Button ID="Button7" runat="server" Text="标题搜索" OnClick="Button7_Click" />
+<%= meiyou() %>
+<asp:GridView ID="GridView1" runat="server" DataKeyNames="id" AutoGenerateColumns="False">
+<Columns>
+<asp:TemplateField><ItemTemplate><asp:CheckBox ID="CheckBox1" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:HyperLinkField DataTextField="bt" HeaderText="标题" DataNavigateUrlFields="id" DataNavigateUrlFormatString="admin_xgwz.aspx?id={0}" />
+<asp:BoundField DataField="lanmums" HeaderText="栏目" />
+<asp:BoundField DataField="name" HeaderText="作者" />
+<asp:BoundField DataField="time" HeaderText="时间" />
+<asp:BoundField DataField="tui" HeaderText="推荐" />
+<asp:BoundField DataField="ding" HeaderText="置顶" />
+</Columns>
+</asp:GridView>
+<stub:AspNetPager ID="AspNetPager1" runat="server" PageSize="10" OnPageChanged="AspNetPager1_PageChanged" /><br />
+<asp:Button ID="Button1" runat="server" Text="删除" OnClick="Button1_Click" />
+<asp:Button ID="Button2" runat="server" Text="推荐" OnClick="Button2_Click" />
+<asp:Button ID="Button3" runat="server" Text="置顶" OnClick="Button3_Click" />
+<asp:Button ID="Button4" runat="server" Text="取消推荐" OnClick="Button4_Click" />
+<asp:Button ID="Button5" runat="server" Text="取消置顶" OnClick="Button5_Click" />
+</form>
+</body>
+</html>
