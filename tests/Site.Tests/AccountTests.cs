@@ -3,22 +3,15 @@ using Xunit;
 [Collection("site")]
 public class AccountTests(SiteFixture site)
 {
-    Browser LoggedIn()
-    {
-        var browser = new Browser(site);
-        browser.LogIn();
-        return browser;
-    }
-
     [Fact]
     public void AddedAccountLogsInAndIsDeletedFromTheList()
     {
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_tjzh.aspx");
         browser.Click("Button1", ("TextBox1", "editor"), ("TextBox2", "secret"));
         Assert.Contains(">editor<", browser.Html);
         Assert.Equal("5ebe2294ecd0e0f08eab7690d2a6ee", site.Sql("SELECT Password FROM admin WHERE name = 'editor'"));
-        Assert.EndsWith("/admin_index.aspx", LoggedInAs("editor", "secret"));
+        Assert.EndsWith("/admin_index.aspx", Browser.LoggedIn(site, "editor", "secret").Address.AbsolutePath);
 
         browser.Click("Button1", ("TextBox1", "editor"), ("TextBox2", "other"));
         Assert.Contains("alert('用户名存在!')", browser.Html);
@@ -29,31 +22,24 @@ public class AccountTests(SiteFixture site)
         Assert.Contains(">admin<", browser.Html);
     }
 
-    string LoggedInAs(string name, string password)
-    {
-        var browser = new Browser(site);
-        browser.LogIn(name, password);
-        return browser.Address.AbsolutePath;
-    }
-
     [Fact]
     public void PasswordChangedFromTheListLogsIn()
     {
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_tjzh.aspx");
         browser.Click("Button1", ("TextBox1", "writer"), ("TextBox2", "first"));
         var id = site.Sql("SELECT adminid FROM admin WHERE name = 'writer'");
         browser.Open(browser.Link("修改密码", $"adminid={id}"));
         browser.Click("Button1", ("TextBox1", "second"));
         Assert.EndsWith("/admin_tjzh.aspx", browser.Address.AbsolutePath);
-        Assert.EndsWith("/admin_login.aspx", LoggedInAs("writer", "first"));
-        Assert.EndsWith("/admin_index.aspx", LoggedInAs("writer", "second"));
+        Assert.EndsWith("/admin_login.aspx", Browser.LoggedIn(site, "writer", "first").Address.AbsolutePath);
+        Assert.EndsWith("/admin_index.aspx", Browser.LoggedIn(site, "writer", "second").Address.AbsolutePath);
     }
 
     [Fact]
     public void AdsSavedShowAgain()
     {
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_ad.aspx");
         browser.Click("Button1", ("TextBox1", "logo.gif"), ("TextBox2", "b1.gif"), ("TextBox7", "b6.gif"));
         browser.Open("admin_ad.aspx");
@@ -65,7 +51,7 @@ public class AccountTests(SiteFixture site)
     [Fact]
     public void SiteInformationSavedShowsAgainAndClears()
     {
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_wzxx.aspx");
         browser.Click("Button1", ("TextBox1", "新闻网"), ("TextBox2", "http://news.example"), ("TextBox5", "简介"));
         browser.Open("admin_wzxx.aspx");

@@ -4,13 +4,6 @@ using Xunit;
 [Collection("site")]
 public class ArticleTests(SiteFixture site)
 {
-    Browser LoggedIn()
-    {
-        var browser = new Browser(site);
-        browser.LogIn();
-        return browser;
-    }
-
     // A top-level category with one subcategory; returns their ids.
     (long, long) Categories(string name, string child)
     {
@@ -31,7 +24,7 @@ public class ArticleTests(SiteFixture site)
         var (news, headlines) = Categories("新闻", "要闻");
         site.Sql("INSERT INTO lanmu (prid, name) VALUES (0, '图片')");
         var pictures = site.Sql("SELECT lanmu1id FROM lanmu WHERE name = '图片'").ToString();
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_tjwz.aspx");
         browser.PostBack("DropDownList1", "", ("DropDownList1", pictures));
         Assert.DoesNotContain("name=\"DropDownList2\"", browser.Html);
@@ -59,7 +52,7 @@ public class ArticleTests(SiteFixture site)
     {
         var (sport, football) = Categories("运动", "足球");
         Article("标题乙", football, tui: 0);
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_glwz.aspx");
         browser.Open(browser.Link("标题乙"));
         Assert.Equal("标题乙", browser.Field("TextBox1"));
@@ -79,7 +72,7 @@ public class ArticleTests(SiteFixture site)
     {
         var (_, basketball) = Categories("球类", "篮球");
         Article("标题丁", basketball);
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_glwz.aspx");
         FiveActions(browser, "标题丁");
 
@@ -87,6 +80,12 @@ public class ArticleTests(SiteFixture site)
         browser.PostBack("DropDownList1", "", ("DropDownList1", site.Sql("SELECT lanmu1id FROM lanmu WHERE name = '球类'").ToString()));
         browser.Click("Button6", ("DropDownList2", basketball.ToString()));
         Assert.Equal($"/admin_lmsearch.aspx?lanmu1id={basketball}", browser.Address.PathAndQuery);
+        site.Sql("INSERT INTO lanmu (prid, name) VALUES (0, '棋类')");
+        var chess = site.Sql("SELECT lanmu1id FROM lanmu WHERE name = '棋类'").ToString();
+        browser.Open("admin_glwz.aspx");
+        browser.PostBack("DropDownList1", "", ("DropDownList1", chess));
+        browser.Click("Button6");
+        Assert.Equal($"/admin_lmsearch.aspx?lanmu1id={chess}", browser.Address.PathAndQuery);
         browser.Open("admin_glwz.aspx");
         browser.Click("Button7", ("TextBox1", "标题"));
         Assert.Equal("/admin_wdsearch.aspx?wd=标题", Uri.UnescapeDataString(browser.Address.PathAndQuery));
@@ -118,7 +117,7 @@ public class ArticleTests(SiteFixture site)
         var prefix = "page" + page[6];
         for (int i = 1; i <= 12; i++) Article($"{prefix}{i:00}", tennis);
         site.Sql("INSERT INTO wenzhang (bt, lanmu) VALUES ('other', '0')");
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open(string.Format(page, tennis, prefix));
         Assert.Contains($">{prefix}12<", browser.Html);
         Assert.Contains($">{prefix}03<", browser.Html);
@@ -139,7 +138,7 @@ public class ArticleTests(SiteFixture site)
     {
         Article("listed" + page, 0, tui, ding);
         Article("unlisted" + page, 0, 1, 1);
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open(page);
         Assert.Contains(">listed" + page + "<", browser.Html);
         Assert.DoesNotContain(">unlisted" + page + "<", browser.Html);

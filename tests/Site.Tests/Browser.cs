@@ -17,6 +17,13 @@ public class Browser
         http = new HttpClient(new HttpClientHandler { CookieContainer = cookies });
     }
 
+    public static Browser LoggedIn(SiteFixture site, string name = "admin", string password = "admin")
+    {
+        var browser = new Browser(site);
+        browser.LogIn(name, password);
+        return browser;
+    }
+
     public string Open(string path) => Send(new HttpRequestMessage(HttpMethod.Get, site.Url + path));
 
     // Logs in through admin_login.aspx, typing the captcha it shows unless another code is given.

@@ -3,17 +3,10 @@ using Xunit;
 [Collection("site")]
 public class CategoryTests(SiteFixture site)
 {
-    Browser LoggedIn()
-    {
-        var browser = new Browser(site);
-        browser.LogIn();
-        return browser;
-    }
-
     [Fact]
     public void TopLevelCategoryIsAddedRefusedTwiceAndDeleted()
     {
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_lanmu1.aspx");
         browser.Click("Button1", ("TextBox1", "体育"));
         Assert.Contains(">体育<", browser.Html);
@@ -28,7 +21,7 @@ public class CategoryTests(SiteFixture site)
     [Fact]
     public void TopLevelCategoryIsRenamedAndOrdered()
     {
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_lanmu1.aspx");
         browser.Click("Button1", ("TextBox1", "财经"));
         browser.Open(browser.Link("财经"));
@@ -38,6 +31,8 @@ public class CategoryTests(SiteFixture site)
         browser.Click("Button1", ("TextBox1", "经济"));
         Assert.Contains(">经济<", browser.Html);
         browser.Open(edit);
+        browser.Click("Button2", ("TextBox2", "七"));
+        Assert.Contains("alert('修改失败!')", browser.Html);
         browser.Click("Button2", ("TextBox2", "7"));
         Assert.EndsWith("/admin_lanmu1.aspx", browser.Address.AbsolutePath);
         Assert.Equal(7L, site.Sql("SELECT paixu FROM lanmu WHERE name = '经济'"));
@@ -46,7 +41,7 @@ public class CategoryTests(SiteFixture site)
     [Fact]
     public void SubcategoriesAreAddedListedByOrderAndDeleted()
     {
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_lanmu1.aspx");
         browser.Click("Button1", ("TextBox1", "国际"));
         browser.Open(browser.Link("子栏目", "lanmu1id=" + site.Sql("SELECT lanmu1id FROM lanmu WHERE name = '国际'")));
@@ -64,16 +59,19 @@ public class CategoryTests(SiteFixture site)
     [Fact]
     public void SubcategoryIsRenamedAndOrderedBackToItsList()
     {
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_lanmu1.aspx");
         browser.Click("Button1", ("TextBox1", "科技"));
         var parent = site.Sql("SELECT lanmu1id FROM lanmu WHERE name = '科技'");
         browser.Open($"admin_lanmu2.aspx?lanmu1id={parent}");
         browser.Click("Button1", ("TextBox1", "手机"));
+        browser.Click("Button1", ("TextBox1", "平板"));
         browser.Open(browser.Link("手机"));
         Assert.Contains("<h3>科技</h3>", browser.Html);
         Assert.Equal("手机", browser.Field("TextBox1"));
         var edit = browser.Address.PathAndQuery.TrimStart('/');
+        browser.Click("Button1", ("TextBox1", "平板"));
+        Assert.Contains("alert('栏目名存在!')", browser.Html);
         browser.Click("Button1", ("TextBox1", "电脑"));
         Assert.Equal($"/admin_lanmu2.aspx?lanmu1id={parent}", browser.Address.PathAndQuery);
         Assert.Contains(">电脑<", browser.Html);

@@ -4,17 +4,10 @@ using Xunit;
 [Collection("site")]
 public class ListTests(SiteFixture site)
 {
-    Browser LoggedIn()
-    {
-        var browser = new Browser(site);
-        browser.LogIn();
-        return browser;
-    }
-
     [Fact]
     public void FriendLinkIsAddedWithItsChoicesAndBoxesClear()
     {
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_tjyouqing.aspx");
         browser.Click("Button1", ("TextBox1", "友链甲"), ("TextBox2", "http://a.example"), ("TextBox3", "a.gif"), ("RadioButtonList1", "是"), ("RadioButtonList2", "否"));
         Assert.Equal("http://a.example a.gif 0 1", site.Sql("SELECT lianjie || ' ' || img || ' ' || tu || ' ' || ding FROM youqing WHERE name = '友链甲'"));
@@ -26,7 +19,7 @@ public class ListTests(SiteFixture site)
     public void FriendLinksArePinnedUnpinnedAndDeleted()
     {
         site.Sql("INSERT INTO youqing (name, img, lianjie, tu, ding) VALUES ('友链乙', '', 'http://b.example', 1, 1), ('友链丙', '', 'http://c.example', 1, 1)");
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_glyouqing.aspx");
         browser.Click("Button2", browser.Check("友链乙"));
         Assert.Equal(0L, site.Sql("SELECT ding FROM youqing WHERE name = '友链乙'"));
@@ -41,7 +34,7 @@ public class ListTests(SiteFixture site)
     public void FriendLinkEditedFromTheListLoadsAndSaves()
     {
         site.Sql("INSERT INTO youqing (name, img, lianjie, tu, ding) VALUES ('友链丁', 'd.gif', 'http://d.example', 0, 1)");
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_glyouqing.aspx");
         browser.Open(browser.Link("友链丁"));
         Assert.Equal("http://d.example", browser.Field("TextBox2"));
@@ -57,7 +50,7 @@ public class ListTests(SiteFixture site)
     [Fact]
     public void KeywordsAreAddedPinnedUnpinnedAndDeleted()
     {
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_keyz.aspx");
         browser.Click("Button1", ("TextBox1", "关键字甲"), ("RadioButtonList1", "是"));
         browser.Click("Button1", ("TextBox1", "关键字乙"), ("RadioButtonList1", "否"));
@@ -75,7 +68,7 @@ public class ListTests(SiteFixture site)
     [Fact]
     public void KeywordEditedFromTheList()
     {
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_keyz.aspx");
         browser.Click("Button1", ("TextBox1", "关键字丙"), ("RadioButtonList1", "否"));
         browser.Open(browser.Link("关键字丙"));
@@ -89,7 +82,7 @@ public class ListTests(SiteFixture site)
     public void TopicsArePinnedUnpinnedAndDeleted()
     {
         site.Sql("INSERT INTO zhuanti (name, ding) VALUES ('专题甲', 1), ('专题乙', 1)");
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_glzhuanti.aspx");
         browser.Click("Button2", browser.Check("专题甲"));
         browser.Open("admin_zdzhuanti.aspx");
@@ -105,7 +98,7 @@ public class ListTests(SiteFixture site)
     public void CommentsAreListedAndDeleted()
     {
         site.Sql("INSERT INTO pinglun (name, neirong, time) VALUES ('读者', '评论甲', ''), ('读者', '评论乙', '')");
-        var browser = LoggedIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_pinglun.aspx");
         Assert.Contains("评论乙", browser.Html);
         browser.Click("Button1", browser.Check("评论甲"));

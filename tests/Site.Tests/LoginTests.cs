@@ -6,8 +6,7 @@ public class LoginTests(SiteFixture site)
     [Fact]
     public void LogInWithTheCaptchaShownOpensTheMenu()
     {
-        var browser = new Browser(site);
-        browser.LogIn();
+        var browser = Browser.LoggedIn(site);
         Assert.EndsWith("/admin_index.aspx", browser.Address.AbsolutePath);
         Assert.Equal("name=admin", browser.Cookie("gwd"));
         Assert.Contains("admin_tuichu.aspx", browser.Html);
@@ -25,8 +24,7 @@ public class LoginTests(SiteFixture site)
     [Fact]
     public void LogOutExpiresTheCookie()
     {
-        var browser = new Browser(site);
-        browser.LogIn();
+        var browser = Browser.LoggedIn(site);
         browser.Open("admin_tuichu.aspx");
         Assert.Null(browser.Cookie("gwd"));
         browser.Open("admin_index.aspx");
