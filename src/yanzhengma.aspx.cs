@@ -15,7 +15,7 @@ public partial class admin_yanzhengma : System.Web.UI.Page
         Bitmap image = new Bitmap(56, 24);
         Graphics g = Graphics.FromImage(image);
         g.Clear(Color.White);
-        Font font = new Font(FontFamily.GenericMonospace, 14, FontStyle.Bold, GraphicsUnit.Pixel);
+        Font font = new Font("DejaVu Sans Mono", 14, FontStyle.Bold, GraphicsUnit.Pixel);
         for (int i = 0; i < text1.Length; i++)
         {
             g.DrawString(text1.Substring(i, 1), font, Brushes.Black, 4 + 12 * i, 4);
