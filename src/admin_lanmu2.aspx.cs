@@ -104,20 +104,11 @@ public partial class admin_admin_lanmu2 : System.Web.UI.Page
         string connectionString = ConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
         SqlConnection conn = new SqlConnection(connectionString);
         conn.Open();
-        SqlCommand cm = new SqlCommand("Select * from lanmu where lanmu1id=@lanmu1id", conn);
-        cm.Parameters.AddWithValue("@lanmu1id", lanmu1id ?? "");
-        SqlDataReader reader = cm.ExecuteReader();
-        string prid = "";
-        while (reader.Read())
-        {
-            prid = reader["prid"].ToString().Trim();
-        }
-        reader.Close();
 
         //验证栏目名是否存在
         SqlCommand cmd = new SqlCommand("Select count(*) from lanmu where name=@name and prid=@prid", conn);
         cmd.Parameters.AddWithValue("@name", TextBox1.Text.Trim());
-        cmd.Parameters.AddWithValue("@prid", prid);
+        cmd.Parameters.AddWithValue("@prid", lanmu1id ?? "");
         int count = Convert.ToInt32(cmd.ExecuteScalar());
         if (count > 0)
         {

@@ -48,6 +48,9 @@ public class CategoryTests(SiteFixture site)
         Assert.Contains("<h3>国际</h3>", browser.Html);
         browser.Click("Button1", ("TextBox1", "亚洲"));
         browser.Click("Button1", ("TextBox1", "欧洲"));
+        browser.Click("Button1", ("TextBox1", "欧洲"));
+        Assert.Contains("alert('栏目名存在!')", browser.Html);
+        Assert.Equal(1L, site.Sql("SELECT count(*) FROM lanmu WHERE name = '欧洲'"));
         site.Sql("UPDATE lanmu SET paixu = 3 WHERE name = '欧洲'");
         browser.Open(browser.Address.PathAndQuery.TrimStart('/'));
         Assert.True(browser.Html.IndexOf(">欧洲<") < browser.Html.IndexOf(">亚洲<"));
