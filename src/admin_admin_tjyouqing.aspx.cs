@@ -15,7 +15,7 @@ public partial class admin_admin_tjyouqing : System.Web.UI.Page
         if (myCookie != null)
         {
             string ConnectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
-            string name = myCookie.Values["name"];
+            string name = (string)Session["name"];
 
             SqlConnection myConnection = new SqlConnection(ConnectionString);
             string sql = "SELECT count(*) FROM admin where name=@name";
@@ -33,6 +33,7 @@ public partial class admin_admin_tjyouqing : System.Web.UI.Page
                 Response.Redirect("admin_login.aspx");
             }
             myCookie.Expires = DateTime.Now.AddHours(5);
+            Response.Cookies.Add(myCookie);
         }
         else
         {

@@ -20,7 +20,7 @@ public partial class admin_admin_tuijian : System.Web.UI.Page
         {
             string ConnStr = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;//获得连接字符串
 
-            string name = cookie.Values["name"];
+            string name = (string)Session["name"];
 
             SqlConnection strcon = new SqlConnection(ConnStr);
 
@@ -43,6 +43,7 @@ public partial class admin_admin_tuijian : System.Web.UI.Page
                 Response.Redirect("admin_login.aspx");
             }
             cookie.Expires = DateTime.Now.AddHours(5);
+            Response.Cookies.Add(cookie);
         }
         else
         {

@@ -21,7 +21,7 @@ public partial class admin_admin_xgwz : System.Web.UI.Page
          {
          string ConnStr = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;//获得连接字符串
 
-            string name = cookie.Values["name"];
+            string name = (string)Session["name"];
 
             SqlConnection strcon = new SqlConnection(ConnStr);
 
@@ -144,6 +144,7 @@ public partial class admin_admin_xgwz : System.Web.UI.Page
 }
 
    cookie.Expires = DateTime.Now.AddHours(5);
+   Response.Cookies.Add(cookie);
  }else{
             Response.Redirect("admin_login.aspx");           
  }

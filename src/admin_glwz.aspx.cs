@@ -32,7 +32,7 @@ public class admin_admin_glwz : System.Web.UI.Page
         if (mycookies != null)
         {
             string connectionString = WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
-            string username = mycookies.Values["name"];
+            string username = (string)Session["name"];
             SqlConnection con = new SqlConnection(connectionString);
             string strsql = "SELECT count(*) FROM admin where name=@name";
             SqlCommand mycom = new SqlCommand(strsql, con);
@@ -103,6 +103,7 @@ public class admin_admin_glwz : System.Web.UI.Page
                 Response.Redirect("admin_login.aspx");
             }
             mycookies.Expires = DateTime.Now.AddHours(5);
+            Response.Cookies.Add(mycookies);
         }
         else
         {

@@ -17,7 +17,7 @@ public partial class admin_admin_index : System.Web.UI.Page
         if (cookie != null)
         {
             string strConnection = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
-            string cookievalue = cookie.Values["name"];
+            string cookievalue = (string)Session["name"];
             SqlConnection conn = new SqlConnection(strConnection);
 
 
@@ -34,6 +34,7 @@ public partial class admin_admin_index : System.Web.UI.Page
             }
             else { Response.Redirect("admin_login.aspx"); }
             cookie.Expires = DateTime.Now.AddHours(5);          
+            Response.Cookies.Add(cookie);
 
 
         }

@@ -20,7 +20,7 @@ public partial class admin_admin_lanmu2 : System.Web.UI.Page
         {
             //数据库连接
             string connectionString = ConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
-            string username = cookie.Values["name"];
+            string username = (string)Session["name"];
             SqlConnection conn = new SqlConnection(connectionString);
             string sql1 = "SELECT count(*) FROM admin where name=@name";
             SqlCommand objCommand1 = new SqlCommand(sql1, conn);
@@ -56,6 +56,7 @@ public partial class admin_admin_lanmu2 : System.Web.UI.Page
                 Response.Redirect("admin_login.aspx");
             }
             cookie.Expires = DateTime.Now.AddHours(5);//给cookie续期
+            Response.Cookies.Add(cookie);
         }
         else
         {

@@ -16,7 +16,7 @@ public partial class admin_admin_login : System.Web.UI.Page
         System.Web.HttpCookie cookie = Request.Cookies["gwd"];
         if (cookie != null)
         {
-            string cookievalue = cookie.Values["name"];
+            string cookievalue = (string)Session["name"];
             string strConnection = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
                 
             SqlConnection conn = new SqlConnection(strConnection);
@@ -30,6 +30,7 @@ public partial class admin_admin_login : System.Web.UI.Page
             if (temp > 0)
             {
                 cookie.Expires = DateTime.Now.AddHours(5);
+                Response.Cookies.Add(cookie);
               
                 Response.Redirect("admin_index.aspx");
             }
@@ -60,7 +61,7 @@ public partial class admin_admin_login : System.Web.UI.Page
         SqlConnection conn = new SqlConnection(strConnection);
 
 
-        String yayanz = Session["text1"].ToString();
+        String yayanz = Session["text1"] as String;
         if (yayanz == TextBox3.Text)
         {
             try
@@ -80,12 +81,14 @@ public partial class admin_admin_login : System.Web.UI.Page
                     {
                         cookie = new HttpCookie("gwd");
                     }
-                    cookie.Values.Add("name", TextBox1.Text);
+                    cookie.Values["name"] = TextBox1.Text;
+                    Session["name"] = TextBox1.Text;
                     Response.Cookies.Add(cookie);
                     Response.Redirect("admin_index.aspx");
 
                 }
                 conn.Close();
+                Response.Write("<script language='javascript'>alert('帐号密码错误!') </script>");
             }
             catch
             {

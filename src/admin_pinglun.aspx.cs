@@ -17,7 +17,7 @@ public partial class admin_admin_pinglun : System.Web.UI.Page{
         HttpCookie agent = Request.Cookies["gwd"];
         if(agent != null){
             string conn = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
-            string strr = agent.Values["name"];
+            string strr = (string)Session["name"];
             SqlConnection mycon = new SqlConnection(conn);
             string sql2 = "SELECT count(*) FROM admin where name=@name";
             SqlCommand cmd2 = new SqlCommand(sql2, mycon); 
@@ -32,6 +32,7 @@ public partial class admin_admin_pinglun : System.Web.UI.Page{
                 Response.Redirect("admin_login.aspx");
             }
             agent.Expires = DateTime.Now.AddHours(5);
+            Response.Cookies.Add(agent);
             return;
         }
         Response.Redirect("admin_login.aspx");

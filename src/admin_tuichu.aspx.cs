@@ -10,6 +10,7 @@ using System.Data.SqlClient;
 public partial class admin_admin_tuichu : System.Web.UI.Page{
      
     protected void Page_Load(object sender, EventArgs e){
+        Session.Remove("name");
         HttpCookie agent = Request.Cookies["gwd"];
         if(agent != null) {
             agent.Expires = DateTime.Now.AddDays(-1);

@@ -16,7 +16,7 @@ public partial class admin_admin_xgyouqing : System.Web.UI.Page
         if (cookies != null)
         {
             string csname = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
-            string username = cookies.Values["name"];
+            string username = (string)Session["name"];
             SqlConnection myConn = new SqlConnection(csname);
             string gwd = "SELECT count(*) FROM admin where name=@name";
             SqlCommand myCommand3 = new SqlCommand(gwd, myConn);
@@ -48,6 +48,7 @@ public partial class admin_admin_xgyouqing : System.Web.UI.Page
             }
             myConn.Close();
             cookies.Expires = DateTime.Now.AddHours(5);
+            Response.Cookies.Add(cookies);
         }
         else
         {

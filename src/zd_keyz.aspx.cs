@@ -16,7 +16,7 @@ public partial class admin_zd_keyz : System.Web.UI.Page
         if (cookie != null)
         {
             string strConnection = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
-            string cookievalue = cookie.Values["name"];
+            string cookievalue = (string)Session["name"];
             SqlConnection conn = new SqlConnection(strConnection);
             string sql = "SELECT count(*) FROM admin where name=@name";
             SqlCommand cmd = new SqlCommand(sql, conn);
@@ -31,6 +31,7 @@ public partial class admin_zd_keyz : System.Web.UI.Page
             }
             else { Response.Redirect("admin_login.aspx"); }
             cookie.Expires = DateTime.Now.AddHours(5);
+            Response.Cookies.Add(cookie);
 
         }
         else
