@@ -157,7 +157,7 @@ public partial class admin_admin_search : System.Web.UI.Page
                 if (ch1.Checked)
                 {
 
-                    SqlCommand myCommand = new SqlCommand("UPDATE wenzhang SET tui = @tui where id=@id", myConnection); myCommand.Parameters.Add("@tui", '0');
+                    SqlCommand myCommand = new SqlCommand("UPDATE wenzhang SET tui = @tui where id=@id", myConnection); myCommand.Parameters.Add("@tui", "0");
                     myCommand.Parameters.Add("@id", this.GridView1.DataKeys[i].Value);
                     myConnection.Open();
                     myCommand.ExecuteNonQuery();
@@ -187,7 +187,7 @@ public partial class admin_admin_search : System.Web.UI.Page
                 {
 
                     SqlCommand myCommand = new SqlCommand("UPDATE wenzhang SET ding = @ding where id=@id", myConnection);
-                    myCommand.Parameters.Add("@ding", '0');
+                    myCommand.Parameters.Add("@ding", "0");
                     myCommand.Parameters.Add("@id", this.GridView1.DataKeys[i].Value);
                     myConnection.Open();
                     myCommand.ExecuteNonQuery();
@@ -217,7 +217,7 @@ public partial class admin_admin_search : System.Web.UI.Page
                 {
 
                     SqlCommand myCommand = new SqlCommand("UPDATE wenzhang SET tui = @tui where id=@id", myConnection);
-                    myCommand.Parameters.Add("@tui", '1');
+                    myCommand.Parameters.Add("@tui", "1");
                     myCommand.Parameters.Add("@id", this.GridView1.DataKeys[i].Value);
                     myConnection.Open();
                     myCommand.ExecuteNonQuery();
@@ -247,7 +247,7 @@ public partial class admin_admin_search : System.Web.UI.Page
                 {
 
                     SqlCommand myCommand = new SqlCommand("UPDATE wenzhang SET ding = @ding where id=@id", myConnection);
-                    myCommand.Parameters.Add("@ding", '1');
+                    myCommand.Parameters.Add("@ding", "1");
                     myCommand.Parameters.Add("@id", this.GridView1.DataKeys[i].Value);
                     myConnection.Open();
                     myCommand.ExecuteNonQuery();

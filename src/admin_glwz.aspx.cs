@@ -161,7 +161,7 @@ public class admin_admin_glwz : System.Web.UI.Page
                 {
                     SqlCommand cmd1 = new SqlCommand("UPDATE wenzhang SET tui = @tui where id=@id", con);
                     
-                    cmd1.Parameters.Add("@tui", Convert.ToChar(48));
+                    cmd1.Parameters.Add("@tui", "0");
                     cmd1.Parameters.AddWithValue("@id", GridView1.DataKeys[n].Value);
                     con.Open();
                     cmd1.ExecuteNonQuery();
@@ -197,7 +197,7 @@ public class admin_admin_glwz : System.Web.UI.Page
                 {
                     SqlCommand cmd1 = new SqlCommand("UPDATE wenzhang SET ding = @ding where id=@id", con);
                     
-                    cmd1.Parameters.Add("@ding", Convert.ToChar(48));
+                    cmd1.Parameters.Add("@ding", "0");
                     cmd1.Parameters.AddWithValue("@id", GridView1.DataKeys[n].Value);
                     con.Open();
                     cmd1.ExecuteNonQuery();
@@ -234,7 +234,7 @@ public class admin_admin_glwz : System.Web.UI.Page
                     SqlCommand cmd1 = new SqlCommand("UPDATE wenzhang SET tui = @tui where id=@id", con);
 
                   
-                    cmd1.Parameters.Add("@tui", Convert.ToChar(49));
+                    cmd1.Parameters.Add("@tui", "1");
                     cmd1.Parameters.AddWithValue("@id", GridView1.DataKeys[n].Value);
                     con.Open();
                     cmd1.ExecuteNonQuery();
@@ -269,7 +269,7 @@ public class admin_admin_glwz : System.Web.UI.Page
                 if (chk.Checked)
                 {
                     SqlCommand cmd1 = new SqlCommand("UPDATE wenzhang SET ding = @ding where id=@id", con);
-                    cmd1.Parameters.Add("@ding", Convert.ToChar(49));
+                    cmd1.Parameters.Add("@ding", "1");
                     cmd1.Parameters.AddWithValue("@id", GridView1.DataKeys[n].Value);
                     con.Open();
                     cmd1.ExecuteNonQuery();

@@ -82,7 +82,7 @@ public partial class admin_admin_glzhuanti : System.Web.UI.Page
                 if (checkbox.Checked)
                 {
                     SqlCommand cmd = new SqlCommand("UPDATE zhuanti SET ding = @ding where id=@id", conn);
-                    cmd.Parameters.Add("@ding", '0');
+                    cmd.Parameters.Add("@ding", "0");
                     cmd.Parameters.AddWithValue("@id", GridView1.DataKeys[i].Value);
                     conn.Open();
                     cmd.ExecuteNonQuery();
@@ -110,7 +110,7 @@ public partial class admin_admin_glzhuanti : System.Web.UI.Page
                 if (checkbox.Checked)
                 {
                     SqlCommand cmd = new SqlCommand("UPDATE zhuanti SET ding = @ding where id=@id", conn);
-                    cmd.Parameters.Add("@ding", '1');
+                    cmd.Parameters.Add("@ding", "1");
                     cmd.Parameters.AddWithValue("@id", GridView1.DataKeys[i].Value);
                     conn.Open();
                     cmd.ExecuteNonQuery();

@@ -100,7 +100,7 @@ public class admin_admin_zdzhuanti : System.Web.UI.Page
                {
                    SqlCommand cmd1 = new SqlCommand("UPDATE zhuanti SET ding = @ding where id=@id", con);
 
-                   cmd1.Parameters.Add("@ding", Convert.ToChar(48));
+                   cmd1.Parameters.Add("@ding", "0");
                    cmd1.Parameters.AddWithValue("@id", GridView1.DataKeys[n].Value);
                    con.Open();
                    cmd1.ExecuteNonQuery();
@@ -135,7 +135,7 @@ public class admin_admin_zdzhuanti : System.Web.UI.Page
                if (chk.Checked)
                {
                    SqlCommand cmd1 = new SqlCommand("UPDATE zhuanti SET ding = @ding where id=@id", con);
-                   cmd1.Parameters.Add("@ding", Convert.ToChar(49));
+                   cmd1.Parameters.Add("@ding", "1");
                    cmd1.Parameters.AddWithValue("@id", GridView1.DataKeys[n].Value);
                    con.Open();
                    cmd1.ExecuteNonQuery();

@@ -63,7 +63,7 @@ public partial class admin_admin_lanmu1 : System.Web.UI.Page
                 SqlCommand cmd1 = new SqlCommand("INSERT INTO lanmu(prid,name)" +
                               "VALUES (@prid,@name)", conn);
 
-                cmd1.Parameters.Add("@prid", '0');
+                cmd1.Parameters.Add("@prid", "0");
                 cmd1.Parameters.Add("@name", TextBox1.Text);
 
                 cmd1.ExecuteNonQuery();

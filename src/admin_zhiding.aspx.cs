@@ -83,7 +83,7 @@ public partial class admin_admin_zhiding : System.Web.UI.Page
                 if (checkbox.Checked)
                 {
                     SqlCommand cmd = new SqlCommand("UPDATE wenzhang SET tui = @tui where id=@id", conn);
-                    cmd.Parameters.Add("@tui", '0');
+                    cmd.Parameters.Add("@tui", "0");
                     cmd.Parameters.AddWithValue("@id", GridView1.DataKeys[i].Value);
                     conn.Open();
                     cmd.ExecuteNonQuery();
@@ -112,7 +112,7 @@ public partial class admin_admin_zhiding : System.Web.UI.Page
                 if (checkbox.Checked)
                 {
                     SqlCommand cmd = new SqlCommand("UPDATE wenzhang SET ding = @ding where id=@id", conn);
-                    cmd.Parameters.Add("@ding", '0');
+                    cmd.Parameters.Add("@ding", "0");
                     cmd.Parameters.AddWithValue("@id", GridView1.DataKeys[i].Value);
                     conn.Open();
                     cmd.ExecuteNonQuery();
@@ -139,7 +139,7 @@ public partial class admin_admin_zhiding : System.Web.UI.Page
                 if (checkbox.Checked)
                 {
                     SqlCommand cmd = new SqlCommand("UPDATE wenzhang SET tui = @tui where id=@id", conn);
-                    cmd.Parameters.Add("@tui", '1');
+                    cmd.Parameters.Add("@tui", "1");
                     cmd.Parameters.AddWithValue("@id", GridView1.DataKeys[i].Value);
                     conn.Open();
                     cmd.ExecuteNonQuery();
@@ -167,7 +167,7 @@ public partial class admin_admin_zhiding : System.Web.UI.Page
                 if (checkbox.Checked)
                 {
                     SqlCommand cmd = new SqlCommand("UPDATE wenzhang SET ding = @ding where id=@id", conn);
-                    cmd.Parameters.Add("@ding", '1');
+                    cmd.Parameters.Add("@ding", "1");
                     cmd.Parameters.AddWithValue("@id", GridView1.DataKeys[i].Value);
                     conn.Open();
                     cmd.ExecuteNonQuery();

@@ -76,7 +76,7 @@ public partial class admin_admin_keyz : System.Web.UI.Page
                 if (ckb.Checked == true)
                 {
                     SqlCommand myCommand = new SqlCommand("UPDATE keyz SET ding = @ding where id=@id", myConn);
-                    myCommand.Parameters.Add("@ding", '0');
+                    myCommand.Parameters.Add("@ding", "0");
                     //0是置顶
                     myCommand.Parameters.Add("@id", GridView1.DataKeys[i].Value);
                     myConn.Open();
@@ -103,7 +103,7 @@ public partial class admin_admin_keyz : System.Web.UI.Page
                 if (ckb.Checked == true)
                 {
                     SqlCommand myCommand = new SqlCommand("UPDATE keyz SET ding = @ding where id=@id", myConn);
-                    myCommand.Parameters.Add("@ding", '1');
+                    myCommand.Parameters.Add("@ding", "1");
                     //1是同一显示
                     myCommand.Parameters.Add("@id", GridView1.DataKeys[i].Value);
                     myConn.Open();

@@ -90,7 +90,7 @@ public partial class admin_zd_keyz : System.Web.UI.Page
                     string sql;
                     sql = "UPDATE keyz SET ding = @ding where id=@id";
                     cmd = new SqlCommand(sql, conn);
-                    cmd.Parameters.Add("@ding", '0');
+                    cmd.Parameters.Add("@ding", "0");
                     cmd.Parameters.Add("@id", GridView1.DataKeys[i].Value);
                     conn.Open();
                     cmd.ExecuteNonQuery();
@@ -120,7 +120,7 @@ public partial class admin_zd_keyz : System.Web.UI.Page
                     string sql;
                     sql = "UPDATE keyz SET ding = @ding where id=@id";
                     cmd = new SqlCommand(sql, conn);
-                    cmd.Parameters.Add("@ding", '1');
+                    cmd.Parameters.Add("@ding", "1");
                     cmd.Parameters.Add("@id", GridView1.DataKeys[i].Value);
                     conn.Open();
                     cmd.ExecuteNonQuery();
