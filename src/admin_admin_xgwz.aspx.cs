@@ -314,7 +314,7 @@ prlanmu = DropDownList1.SelectedItem.ToString();
         if (FileUpload1.HasFile)
         {
             String fileName = FileUpload1.PostedFile.FileName;//获得文件路径
-            String fileExtension = fileName.Substring(fileName.LastIndexOf("."));//获得文件路径后缀
+            String fileExtension = System.IO.Path.GetExtension(fileName);//获得文件路径后缀
             //获得重新命名后的文件名（使用DateTime.Now来命名）
             string filename1 = System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString() + System.DateTime.Now.Hour.ToString() + System.DateTime.Now.Minute.ToString() + System.DateTime.Now.Second.ToString() + System.DateTime.Now.Millisecond.ToString();
 
@@ -324,7 +324,7 @@ prlanmu = DropDownList1.SelectedItem.ToString();
 
             //fileType 图片类型判断语句     
 
-            if (filetype == "image/pjpeg")//判断图片类型
+            if ((filetype == "image/pjpeg" || filetype == "image/jpeg") && (fileExtension.ToLower() == ".jpg" || fileExtension.ToLower() == ".jpeg"))//判断图片类型
             {
                 FileUpload1.SaveAs(Server.MapPath("pic_up") + "/" + fullfilename);//保存上传的文件
                 Tbimg.Text = fullfilename;

@@ -99,7 +99,7 @@ public partial class admin_admin_tjwz : System.Web.UI.Page
         if (FileUpload1.HasFile)
         {
             string filePath = FileUpload1.PostedFile.FileName;
-            string fileExtension = filePath.Substring(filePath.LastIndexOf("."));
+            string fileExtension = System.IO.Path.GetExtension(filePath);
             string saveName = DateTime.Now.Year.ToString()
                               + DateTime.Now.Month.ToString()
                               + DateTime.Now.Day.ToString()
@@ -108,7 +108,7 @@ public partial class admin_admin_tjwz : System.Web.UI.Page
                               + DateTime.Now.Second.ToString()
                               + DateTime.Now.Millisecond.ToString();
             string saveExtension = saveName + fileExtension;
-            if (filetype == "image/pjpeg")
+            if ((filetype == "image/pjpeg" || filetype == "image/jpeg") && (fileExtension.ToLower() == ".jpg" || fileExtension.ToLower() == ".jpeg"))
             {
                 FileUpload1.SaveAs(Server.MapPath("pic_up") + "/" + saveExtension);
                 Tbimg.Text = saveExtension;

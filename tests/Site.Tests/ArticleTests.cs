@@ -33,6 +33,7 @@ public class ArticleTests(SiteFixture site)
 
         browser.Upload("Button2", "photo.png", "image/png", new byte[] { 1, 2, 3 });
         Assert.Contains("图片格式不正确", browser.Html);
+        Uploads(browser);
         browser.Upload("Button2", "photo.jpg", "image/pjpeg", new byte[] { 1, 2, 3 });
         var image = browser.Field("Tbimg");
         Assert.Matches(@"^\d+\.jpg$", image);
@@ -45,6 +46,16 @@ public class ArticleTests(SiteFixture site)
         Assert.Equal($"记者 5 <p>正文甲</p> 0 1 0 {image} {headlines} 要闻 新闻",
             site.Sql("SELECT name || ' ' || num || ' ' || neirong || ' ' || tui || ' ' || ding || ' ' || tu || ' ' || img || ' ' || lanmu || ' ' || lanmums || ' ' || prlanmu FROM wenzhang WHERE bt = '标题甲'"));
         Assert.Equal(1L, site.Sql("SELECT count(*) FROM pingjia WHERE bt = '标题甲'"));
+    }
+
+    // A JPEG as today's browsers label it is taken; a file of another kind labelled as one is not.
+    void Uploads(Browser browser)
+    {
+        browser.Upload("Button2", "notes.txt", "image/pjpeg", new byte[] { 4 });
+        Assert.Contains("图片格式不正确", browser.Html);
+        Assert.Empty(Directory.GetFiles(Path.Combine(site.Site, "pic_up"), "*.txt"));
+        browser.Upload("Button2", "photo.jpeg", "image/jpeg", new byte[] { 5 });
+        Assert.Matches(@"^\d+\.jpeg$", browser.Field("Tbimg"));
     }
 
     [Fact]
@@ -61,6 +72,7 @@ public class ArticleTests(SiteFixture site)
         Assert.Equal(football.ToString(), browser.Field("DropDownList2"));
         Assert.Equal("是", browser.Field("RadioButtonList1"));
         Assert.Equal("否", browser.Field("RadioButtonList2"));
+        Uploads(browser);
         browser.Click("Button1", ("TextBox1", "标题丙"), ("FreeTextBox1", "<b>新正文</b>"), ("RadioButtonList2", "是"));
         Assert.Contains(">标题丙<", browser.Html);
         Assert.Equal($"<b>新正文</b> 0 0 {football} 足球 运动",
