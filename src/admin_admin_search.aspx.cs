@@ -354,7 +354,7 @@ public partial class admin_admin_search : System.Web.UI.Page
     protected void Button7_Click(object sender, EventArgs e)
     {
 
-        Response.Redirect("admin_wdsearch.aspx?wd=" + this.TextBox1.Text);
+        Response.Redirect("admin_wdsearch.aspx?wd=" + Server.UrlEncode(this.TextBox1.Text));
 
     }
     protected void AspNetPager1_PageChanged(object sender, EventArgs e)

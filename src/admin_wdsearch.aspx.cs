@@ -121,7 +121,7 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
                 }
             }
 
-            Response.Redirect("admin_wdsearch.aspx?wd=" + s1);
+            Response.Redirect("admin_wdsearch.aspx?wd=" + Server.UrlEncode(s1));
         }
         catch{
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
@@ -144,7 +144,7 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
                     mycon.Close();
                 }
             }
-            Response.Redirect("admin_wdsearch.aspx?wd=" + s1);
+            Response.Redirect("admin_wdsearch.aspx?wd=" + Server.UrlEncode(s1));
         }
         catch{
             Response.Write("<script language='javascript'>alert('推荐失败!') </script>");
@@ -168,7 +168,7 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
                     mycon.Close();
                 }
             }
-            Response.Redirect("admin_wdsearch.aspx?wd=" + s1);
+            Response.Redirect("admin_wdsearch.aspx?wd=" + Server.UrlEncode(s1));
         }
         catch{
             Response.Write("<script language='javascript'>alert('置顶失败!') </script>");
@@ -192,7 +192,7 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
                     mycon.Close();
                 }
             }
-            Response.Redirect("admin_wdsearch.aspx?wd=" + s1);
+            Response.Redirect("admin_wdsearch.aspx?wd=" + Server.UrlEncode(s1));
         }
         catch{
             Response.Write("<script language='javascript'>alert('取消推荐失败!') </script>");
@@ -215,7 +215,7 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
                     mycon.Close();
                 }
             }
-            Response.Redirect("admin_wdsearch.aspx?wd=" + s1);
+            Response.Redirect("admin_wdsearch.aspx?wd=" + Server.UrlEncode(s1));
         }
         catch{
             Response.Write("<script language='javascript'>alert('取消置顶失败!') </script>");
@@ -307,7 +307,7 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
         mycon.Close();
     }
     protected void Button7_Click(object sender, EventArgs e){
-        Response.Redirect("admin_wdsearch.aspx?wd=" + TextBox1.Text);
+        Response.Redirect("admin_wdsearch.aspx?wd=" + Server.UrlEncode(TextBox1.Text));
     }
 //--------------------------------------AspNetPager1分页----------------------------------------------
     protected void AspNetPager1_PageChanged(object sender, EventArgs e){
@@ -332,7 +332,7 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
                 wu = "";
             }
             else{
-                wu = "<b>没有“" + sq + "”的相关搜索</b>";
+                wu = "<b>没有“" + Server.HtmlEncode(sq) + "”的相关搜索</b>";
             }
         }
         return wu;

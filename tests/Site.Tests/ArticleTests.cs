@@ -101,6 +101,8 @@ public class ArticleTests(SiteFixture site)
         browser.Open("admin_glwz.aspx");
         browser.Click("Button7", ("TextBox1", "标题"));
         Assert.Equal("/admin_wdsearch.aspx?wd=标题", Uri.UnescapeDataString(browser.Address.PathAndQuery));
+        browser.Open("admin_wdsearch.aspx?wd=" + Uri.EscapeDataString("1<2"));
+        Assert.Contains("<b>没有“1&lt;2”的相关搜索</b>", browser.Html);
     }
 
     // Recommend, pin, unrecommend, unpin and delete the article, each returning to the page.
