@@ -89,6 +89,7 @@ public partial class admin_admin_tjzh : System.Web.UI.Page
             }
             catch
             {
+                myConn2.Close();
                 Response.Write("<script language='javascript'>alert('提交失败!') </script>");
             }
         }
@@ -115,6 +116,7 @@ public partial class admin_admin_tjzh : System.Web.UI.Page
         }
         catch
         {
+            myConn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
     }

@@ -73,6 +73,7 @@ public partial class admin_admin_ad : System.Web.UI.Page
                 }
                     catch
                 {
+                    strcon.Close();
                     Response.Write("<script language='javascript'>alert('读取失败!') </script>");//显示错误报告
                 }
                 }//if (!IsPostBack)
@@ -126,6 +127,7 @@ public partial class admin_admin_ad : System.Web.UI.Page
         }
         catch
         {
+            Conn.Close();
             Response.Write("<script language='javascript'>alert('提交失败!') </script>");//显示错误报告
         }
     }

@@ -84,6 +84,7 @@ public partial class admin_admin_glyouqing : System.Web.UI.Page
         //显示异常数据
         catch
         {
+            Conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");//显示错误报告
         }
 
@@ -125,6 +126,7 @@ public partial class admin_admin_glyouqing : System.Web.UI.Page
         //显示异常数据
         catch
         {
+            Conn.Close();
             Response.Write("<script language='javascript'>alert('置顶失败!') </script>");//显示错误报告
         }
 
@@ -166,6 +168,7 @@ public partial class admin_admin_glyouqing : System.Web.UI.Page
         //显示异常数据
         catch
         {
+            Conn.Close();
             Response.Write("<script language='javascript'>alert('取消置顶失败!') </script>");//显示错误报告
         }
 

@@ -79,6 +79,7 @@ public partial class admin_admin_search : System.Web.UI.Page
                     }
                     catch
                     {
+                        myConnection.Close();
                         Response.Write("<script language='javascript'>alert('读取失败!') </script>");
                     }
                 }
@@ -139,6 +140,7 @@ public partial class admin_admin_search : System.Web.UI.Page
         }
         catch
         {
+            myConnection.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
     }
@@ -168,6 +170,7 @@ public partial class admin_admin_search : System.Web.UI.Page
         }
         catch
         {
+            myConnection.Close();
             Response.Write("<script language='javascript'>alert('推荐失败!') </script>");
         }
     }
@@ -198,6 +201,7 @@ public partial class admin_admin_search : System.Web.UI.Page
         }
         catch
         {
+            myConnection.Close();
             Response.Write("<script language='javascript'>alert('置顶失败!') </script>");
         }
     }
@@ -228,6 +232,7 @@ public partial class admin_admin_search : System.Web.UI.Page
         }
         catch
         {
+            myConnection.Close();
             Response.Write("<script language='javascript'>alert('取消推荐失败!') </script>");
         }
     }
@@ -258,6 +263,7 @@ public partial class admin_admin_search : System.Web.UI.Page
         }
         catch
         {
+            myConnection.Close();
             Response.Write("<script language='javascript'>alert('取消置顶失败!') </script>");
         }
     }

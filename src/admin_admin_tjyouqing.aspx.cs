@@ -62,6 +62,7 @@ public partial class admin_admin_tjyouqing : System.Web.UI.Page
         }
         catch
         {
+            myConnection.Close();
             Response.Write("<script language='javascript'>alert('提交失败!') </script>");
 
         }

@@ -83,6 +83,7 @@ public partial class admin_admin_tuijian : System.Web.UI.Page
         //显示异常数据
         catch
         {
+            Conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");//显示错误报告
         }
     }
@@ -123,6 +124,7 @@ public partial class admin_admin_tuijian : System.Web.UI.Page
         //显示异常数据
         catch
         {
+            Conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");//显示错误报告
         }
     }
@@ -163,6 +165,7 @@ public partial class admin_admin_tuijian : System.Web.UI.Page
         //显示异常数据
         catch
         {
+            Conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");//显示错误报告
         }
 
@@ -204,6 +207,7 @@ public partial class admin_admin_tuijian : System.Web.UI.Page
         //显示异常数据
         catch
         {
+            Conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");//显示错误报告
         }
     }
@@ -244,6 +248,7 @@ public partial class admin_admin_tuijian : System.Web.UI.Page
         //显示异常数据
         catch
         {
+            Conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");//显示错误报告
         }
 

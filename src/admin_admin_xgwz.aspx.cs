@@ -134,6 +134,7 @@ public partial class admin_admin_xgwz : System.Web.UI.Page
             //显示异常数据
                 catch
                 {
+                    strcon.Close();
                     Response.Write("<script language='javascript'>alert('读取失败!') </script>");//显示错误报告
                 }
             }//if (!IsPostBack)
@@ -247,6 +248,7 @@ prlanmu = DropDownList1.SelectedItem.ToString();
         }
         catch
         {
+            Conn.Close();
             Response.Write("<script language='javascript'>alert('提交失败!') </script>");//显示错误报告
         }
     }

@@ -93,6 +93,7 @@ public class admin_admin_glwz : System.Web.UI.Page
                     }
                     catch
                     {
+                        con.Close();
 
                         Response.Write("<script language='javascript'>alert('读取失败!') </script>");
                     }
@@ -139,6 +140,7 @@ public class admin_admin_glwz : System.Web.UI.Page
         }
         catch
         {
+            con.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
 
 
@@ -175,6 +177,7 @@ public class admin_admin_glwz : System.Web.UI.Page
         }
         catch
         {
+            con.Close();
             Response.Write("<script language='javascript'>alert('推荐失败!') </script>");
 
 
@@ -211,6 +214,7 @@ public class admin_admin_glwz : System.Web.UI.Page
         }
         catch
         {
+            con.Close();
             Response.Write("<script language='javascript'>alert('置顶失败!') </script>");
 
 
@@ -248,6 +252,7 @@ public class admin_admin_glwz : System.Web.UI.Page
         }
         catch
         {
+            con.Close();
             Response.Write("<script language='javascript'>alert('取消推荐失败!') </script>");
 
 
@@ -283,6 +288,7 @@ public class admin_admin_glwz : System.Web.UI.Page
         }
         catch
         {
+            con.Close();
             Response.Write("<script language='javascript'>alert('取消置顶失败!') </script>");
 
 

@@ -66,6 +66,7 @@ public partial class admin_admin_glzhuanti : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
     }
@@ -93,6 +94,7 @@ public partial class admin_admin_glzhuanti : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('置顶失败!') </script>");
         }
     }
@@ -121,6 +123,7 @@ public partial class admin_admin_glzhuanti : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('取消置顶失败!') </script>");
         }
     }

@@ -77,6 +77,7 @@ public class admin_admin_zdzhuanti : System.Web.UI.Page
        }
        catch
        {
+           con.Close();
            Response.Write("<script language='javascript'>alert('删除失败!') </script>");
 
 
@@ -114,6 +115,7 @@ public class admin_admin_zdzhuanti : System.Web.UI.Page
        }
        catch
        {
+           con.Close();
            Response.Write("<script language='javascript'>alert('置顶失败!') </script>");
 
 
@@ -149,6 +151,7 @@ public class admin_admin_zdzhuanti : System.Web.UI.Page
        }
        catch
        {
+           con.Close();
            Response.Write("<script language='javascript'>alert('取消置顶失败!') </script>");
 
 

@@ -67,6 +67,7 @@ public partial class admin_admin_lanmu1 : System.Web.UI.Page
                 cmd1.Parameters.Add("@name", TextBox1.Text);
 
                 cmd1.ExecuteNonQuery();
+                conn.Close();
                 Response.Redirect("admin_lanmu1.aspx");
             }
             catch
@@ -107,6 +108,7 @@ public partial class admin_admin_lanmu1 : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
 

@@ -47,6 +47,7 @@ public partial class admin_admin_lanmu2 : System.Web.UI.Page
                     }
                     catch
                     {
+                        conn.Close();
                         Response.Write("<script language='javascript'>alert('读取失败!') </script>");
                     }
                 }
@@ -91,6 +92,7 @@ public partial class admin_admin_lanmu2 : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
 
@@ -115,6 +117,7 @@ public partial class admin_admin_lanmu2 : System.Web.UI.Page
         {
             Response.Write("<script language='javascript'>alert('栏目名存在!') </script>");
             TextBox1.Text = "";
+            conn.Close();
             return;
         }
         try
@@ -123,6 +126,7 @@ public partial class admin_admin_lanmu2 : System.Web.UI.Page
             cmde.Parameters.Add("@prid", lanmu1id);
             cmde.Parameters.Add("@name", TextBox1.Text);
             cmde.ExecuteNonQuery();
+            conn.Close();
             Response.Redirect("admin_lanmu2.aspx?lanmu1id=" + lanmu1id + "");
         }
         catch

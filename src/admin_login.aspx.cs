@@ -84,6 +84,7 @@ public partial class admin_admin_login : System.Web.UI.Page
                     cookie.Values["name"] = TextBox1.Text;
                     Session["name"] = TextBox1.Text;
                     Response.Cookies.Add(cookie);
+                    conn.Close();
                     Response.Redirect("admin_index.aspx");
 
                 }
@@ -92,6 +93,7 @@ public partial class admin_admin_login : System.Web.UI.Page
             }
             catch
             {
+                conn.Close();
                 Response.Write("<script language='javascript'>alert('帐号密码错误!') </script>");
             }
 

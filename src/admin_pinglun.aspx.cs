@@ -56,6 +56,7 @@ public partial class admin_admin_pinglun : System.Web.UI.Page{
             Response.Redirect("admin_pinglun.aspx");
         }
         catch{
+            mycon.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
     }

@@ -75,6 +75,7 @@ public partial class admin_admin_tjwz : System.Web.UI.Page
                     }
                     catch
                     {
+                        conn.Close();
                         Response.Write("<script language='javascript'>alert('读取失败!') </script>");
                     }
                 }
@@ -204,6 +205,7 @@ public partial class admin_admin_tjwz : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('提交失败!') </script>");
         }
     }

@@ -71,6 +71,7 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
                         mycon.Close();
                     }
                     catch {
+                        mycon.Close();
                         Response.Write("<script language='javascript'>alert('读取失败!') </script>");
                     }
                 }
@@ -124,6 +125,7 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
             Response.Redirect("admin_wdsearch.aspx?wd=" + Server.UrlEncode(s1));
         }
         catch{
+            mycon.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
     }
@@ -147,6 +149,7 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
             Response.Redirect("admin_wdsearch.aspx?wd=" + Server.UrlEncode(s1));
         }
         catch{
+            mycon.Close();
             Response.Write("<script language='javascript'>alert('推荐失败!') </script>");
         }
 
@@ -171,6 +174,7 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
             Response.Redirect("admin_wdsearch.aspx?wd=" + Server.UrlEncode(s1));
         }
         catch{
+            mycon.Close();
             Response.Write("<script language='javascript'>alert('置顶失败!') </script>");
         }
 
@@ -195,6 +199,7 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
             Response.Redirect("admin_wdsearch.aspx?wd=" + Server.UrlEncode(s1));
         }
         catch{
+            mycon.Close();
             Response.Write("<script language='javascript'>alert('取消推荐失败!') </script>");
         }
     }
@@ -218,6 +223,7 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
             Response.Redirect("admin_wdsearch.aspx?wd=" + Server.UrlEncode(s1));
         }
         catch{
+            mycon.Close();
             Response.Write("<script language='javascript'>alert('取消置顶失败!') </script>");
         }
     }

@@ -50,6 +50,7 @@ public partial class admin_admin_wzxx : System.Web.UI.Page
                     }
                     catch
                     {
+                        conn.Close();
                         Response.Write("<script language='javascript'>alert('读取失败!') </script>");
                     }
 
@@ -92,6 +93,7 @@ public partial class admin_admin_wzxx : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('提交失败!') </script>");
         }
     }

@@ -44,6 +44,7 @@ public partial class admin_admin_xglanmu1 : System.Web.UI.Page
                     }
                     catch
                     {
+                        myConn.Close();
                         Response.Write("<script language='javascript'>alert('读取失败!') </script>");
                     }
                 }
@@ -83,6 +84,7 @@ public partial class admin_admin_xglanmu1 : System.Web.UI.Page
                 myCommand.Parameters.Add("@name", TextBox1.Text);
                 myCommand.Parameters.Add("@lanmu1id", (object)lanmu1id ?? DBNull.Value);
                 myCommand.ExecuteNonQuery();
+                myConn.Close();
                 Response.Redirect("admin_lanmu1.aspx");
             }
             catch
@@ -110,6 +112,7 @@ public partial class admin_admin_xglanmu1 : System.Web.UI.Page
         }
         catch
         {
+            myConn.Close();
             Response.Write("<script language='javascript'>alert('修改失败!') </script>");
         }
     }

@@ -49,6 +49,7 @@ public partial class admin_admin_xglanmu2 : System.Web.UI.Page
                     }
                     catch
                     {
+                        conn.Close();
                         Response.Write("<script language='javascript'>alert('读取失败!') </script>");
                     }
 
@@ -95,6 +96,7 @@ public partial class admin_admin_xglanmu2 : System.Web.UI.Page
                 cmd1.Parameters.Add("@lanmu1id", lanmu1id ?? "");
 
                 cmd1.ExecuteNonQuery();
+                conn.Close();
                 Response.Redirect("admin_lanmu2.aspx?lanmu1id=" + lanmu2id);
             }
             catch
@@ -149,6 +151,7 @@ public partial class admin_admin_xglanmu2 : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('修改失败!') </script>");
 
         }

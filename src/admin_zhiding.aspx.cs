@@ -66,6 +66,7 @@ public partial class admin_admin_zhiding : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
     }
@@ -94,6 +95,7 @@ public partial class admin_admin_zhiding : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
     }
@@ -123,6 +125,7 @@ public partial class admin_admin_zhiding : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
     }
@@ -150,6 +153,7 @@ public partial class admin_admin_zhiding : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
     }
@@ -178,6 +182,7 @@ public partial class admin_admin_zhiding : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
     }

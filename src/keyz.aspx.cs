@@ -61,6 +61,7 @@ public partial class admin_admin_keyz : System.Web.UI.Page
         }
         catch
         {
+            myConn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
     }
@@ -88,6 +89,7 @@ public partial class admin_admin_keyz : System.Web.UI.Page
         }
         catch
         {
+            myConn.Close();
             Response.Write("<script language='javascript'>alert('置顶失败!') </script>");
         }
     }
@@ -115,6 +117,7 @@ public partial class admin_admin_keyz : System.Web.UI.Page
         }
         catch
         {
+            myConn.Close();
             Response.Write("<script language='javascript'>alert('取消置顶失败!') </script>");
         }
     }
@@ -135,6 +138,7 @@ public partial class admin_admin_keyz : System.Web.UI.Page
         }
         catch
         {
+            myConn.Close();
             Response.Write("<script language='javascript'>alert('提交失败!') </script>");
         }
 

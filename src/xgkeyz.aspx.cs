@@ -45,6 +45,7 @@ public partial class admin_admin_xgkeyz : System.Web.UI.Page
                     }
                     catch
                     {
+                        myConn.Close();
                         Response.Write("<script language='javascript'>alert('读取失败!') </script>");
                     }
                 }
@@ -80,6 +81,7 @@ public partial class admin_admin_xgkeyz : System.Web.UI.Page
         }
         catch
         {
+            myConn.Close();
             Response.Write("<script language='javascript'>alert('修改失败!') </script>");
         }
     }

@@ -44,6 +44,7 @@ public partial class admin_admin_xgyouqing : System.Web.UI.Page
             }
             else
             {
+                myConn.Close();
                 Response.Redirect("admin_login.aspx");
             }
             myConn.Close();
@@ -78,6 +79,7 @@ public partial class admin_admin_xgyouqing : System.Web.UI.Page
         }
         catch
         {
+            myConn.Close();
             Response.Write("<script language='javascript'>alert('提交失败!') </script>");
         }
     }

@@ -67,6 +67,7 @@ public partial class admin_zd_keyz : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('删除失败!') </script>");
         }
 
@@ -101,6 +102,7 @@ public partial class admin_zd_keyz : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('置顶失败!') </script>");
         }
     }
@@ -133,6 +135,7 @@ public partial class admin_zd_keyz : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('取消置顶失败!') </script>");
         }
     }
@@ -156,6 +159,7 @@ public partial class admin_zd_keyz : System.Web.UI.Page
         }
         catch
         {
+            conn.Close();
             Response.Write("<script language='javascript'>alert('提交失败!') </script>");
         }
     }
