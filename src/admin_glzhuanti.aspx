@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="admin_glzhuanti.2.aspx.cs" Inherits="admin_admin_glzhuanti" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="admin_admin_glzhuanti.aspx.cs" Inherits="admin_admin_glzhuanti" %>
 <!DOCTYPE html>
 <html>
 <head><title>专题</title></head>

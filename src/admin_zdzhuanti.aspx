@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Src="admin_glzhuanti.aspx.cs" Inherits="admin_admin_zdzhuanti" %>
+<%@ Page Language="C#" AutoEventWireup="true" Src="admin_admin_zdzhuanti.aspx.cs" Inherits="admin_admin_zdzhuanti" %>
 <!DOCTYPE html>
 <html>
 <head><title>置顶专题</title></head>
