@@ -14,25 +14,25 @@ public partial class admin_admin_pinglun : System.Web.UI.Page{
      
     protected void Page_Load(object sender, EventArgs e){
    
-        HttpCookie agent = Request.Cookies["gwd"];
-        if(agent != null){
+        HttpCookie cookie = Request.Cookies["gwd"];
+        if(cookie != null){
             string conn = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
-            string strr = (string)Session["name"];
+            string username = (string)Session["name"];
             SqlConnection mycon = new SqlConnection(conn);
             string sql2 = "SELECT count(*) FROM admin where name=@name";
             SqlCommand cmd2 = new SqlCommand(sql2, mycon); 
-            cmd2.Parameters.AddWithValue("@name", (object)strr ?? DBNull.Value);
+            cmd2.Parameters.AddWithValue("@name", (object)username ?? DBNull.Value);
             mycon.Open();
             int result = Convert.ToInt32(cmd2.ExecuteScalar());
             mycon.Close();
-            if ((result > 0)){
+            if (result > 0){
                 Response.Write("");
             }
             else{
                 Response.Redirect("admin_login.aspx");
             }
-            agent.Expires = DateTime.Now.AddHours(5);
-            Response.Cookies.Add(agent);
+            cookie.Expires = DateTime.Now.AddHours(5);
+            Response.Cookies.Add(cookie);
             return;
         }
         Response.Redirect("admin_login.aspx");

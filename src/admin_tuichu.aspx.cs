@@ -11,10 +11,10 @@ public partial class admin_admin_tuichu : System.Web.UI.Page{
      
     protected void Page_Load(object sender, EventArgs e){
         Session.Remove("name");
-        HttpCookie agent = Request.Cookies["gwd"];
-        if(agent != null) {
-            agent.Expires = DateTime.Now.AddDays(-1);
-            Response.Cookies.Add(agent); 
+        HttpCookie cookie = Request.Cookies["gwd"];
+        if(cookie != null) {
+            cookie.Expires = DateTime.Now.AddDays(-1);
+            Response.Cookies.Add(cookie); 
             Response.Write("<script>window.opener=null;window.parent.close();</script>");
             return;
         }

@@ -15,19 +15,19 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
      
     protected void Page_Load(object sender, EventArgs e){
         String sq = Request.QueryString["wd"];
-        HttpCookie agent = Request.Cookies["gwd"];
-        if(agent != null){
+        HttpCookie cookie = Request.Cookies["gwd"];
+        if(cookie != null){
             string conn = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
-            string strr = (string)Session["name"];
+            string username = (string)Session["name"];
             SqlConnection mycon = new SqlConnection(conn);
             string sql2 = "SELECT count(*) FROM admin where name=@name";
             SqlCommand cmd2 = new SqlCommand(sql2, mycon); 
-            cmd2.Parameters.AddWithValue("@name", (object)strr ?? DBNull.Value);
+            cmd2.Parameters.AddWithValue("@name", (object)username ?? DBNull.Value);
             mycon.Open();
             int result = Convert.ToInt32(cmd2.ExecuteScalar());
             mycon.Close();
-            if ((result > 0)){
-                if (!(this.IsPostBack)) {
+            if (result > 0){
+                if (!IsPostBack) {
                     try {
                         String prid = "";
                         SqlCommand cmd3 = new SqlCommand("select * from lanmu where prid='0' ORDER BY lanmu1id DESC", mycon);
@@ -38,12 +38,12 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
                         }
                         sdr3.Close();
 
-                        SqlCommand cmd100 = new SqlCommand("select * from lanmu where prid=@prid", mycon);
-                        cmd100.Parameters.AddWithValue("@prid", prid);
-                        int result2 = Convert.ToInt32(cmd100.ExecuteScalar());
+                        SqlCommand cmdlanmu2 = new SqlCommand("select * from lanmu where prid=@prid", mycon);
+                        cmdlanmu2.Parameters.AddWithValue("@prid", prid);
+                        int result2 = Convert.ToInt32(cmdlanmu2.ExecuteScalar());
                         if (result2 > 0){
                             DropDownList2.Visible = true;
-                            SqlDataAdapter da2 = new SqlDataAdapter(cmd100);
+                            SqlDataAdapter da2 = new SqlDataAdapter(cmdlanmu2);
                             DataSet ds2 = new DataSet();
                             da2.Fill(ds2, "lanmu1");
                             DropDownList2.DataSource = ds2.Tables["lanmu1"].DefaultView;
@@ -55,11 +55,11 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
                             DropDownList2.Visible = false;
                         }
 
-                        SqlCommand cmd2000 = new SqlCommand("select * from lanmu where prid='0'", mycon);
-                        SqlDataAdapter da100 = new SqlDataAdapter(cmd2000);
-                        DataSet ds100 = new DataSet();
-                        da100.Fill(ds100, "lanmu1");
-                        DropDownList1.DataSource = ds100.Tables["lanmu1"].DefaultView;
+                        SqlCommand cmdlanmu1 = new SqlCommand("select * from lanmu where prid='0'", mycon);
+                        SqlDataAdapter da1 = new SqlDataAdapter(cmdlanmu1);
+                        DataSet ds1 = new DataSet();
+                        da1.Fill(ds1, "lanmu1");
+                        DropDownList1.DataSource = ds1.Tables["lanmu1"].DefaultView;
                         DropDownList1.DataValueField = "lanmu1id";
                         DropDownList1.DataTextField = "name";
                         DropDownList1.DataBind();
@@ -79,8 +79,8 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
             else{
                 Response.Redirect("admin_login.aspx");
             }
-            agent.Expires = DateTime.Now.AddHours(5);
-            Response.Cookies.Add(agent);
+            cookie.Expires = DateTime.Now.AddHours(5);
+            Response.Cookies.Add(cookie);
             return;
         }
         Response.Redirect("admin_login.aspx");
@@ -237,36 +237,34 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
         string conn = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
         SqlConnection mycon = new SqlConnection(conn);
         mycon.Open(); 
-        SqlCommand cmd2000 = new SqlCommand("select * from lanmu where name=@name and prid='0'", mycon);
-        cmd2000.Parameters.AddWithValue("@name", DropDownList1.SelectedItem.ToString());
-        SqlDataReader sdr3 = cmd2000.ExecuteReader();
+        SqlCommand cmdlanmu1 = new SqlCommand("select * from lanmu where name=@name and prid='0'", mycon);
+        cmdlanmu1.Parameters.AddWithValue("@name", DropDownList1.SelectedItem.ToString());
+        SqlDataReader sdr3 = cmdlanmu1.ExecuteReader();
         while (sdr3.Read()){ 
             prid= sdr3["lanmu1id"].ToString().Trim(); 
         }
         sdr3.Close();
 
-        SqlCommand cmd100 = new SqlCommand("select * from lanmu where prid=@prid", mycon);
-        cmd100.Parameters.AddWithValue("@prid", prid);
-        int result2 = Convert.ToInt32(cmd100.ExecuteScalar());
+        SqlCommand cmdlanmu2 = new SqlCommand("select * from lanmu where prid=@prid", mycon);
+        cmdlanmu2.Parameters.AddWithValue("@prid", prid);
+        int result2 = Convert.ToInt32(cmdlanmu2.ExecuteScalar());
 
         if (result2  > 0){
             ss = "SELECT * FROM lanmu where name=@name and prid=@prid";
-            String kw = DropDownList1.SelectedItem.ToString();
             skw = DropDownList2.SelectedItem.ToString();
         }
         else{
             ss = "SELECT * FROM lanmu where name=@name and prid='0'";
-            String kw = DropDownList1.SelectedItem.ToString();
             skw = DropDownList1.SelectedItem.ToString();
         }
-        SqlCommand cmd4000 = new SqlCommand(ss, mycon);
-        cmd4000.Parameters.AddWithValue("@name", skw);
-        cmd4000.Parameters.AddWithValue("@prid", prid);
-        SqlDataReader sdr4000 = cmd4000.ExecuteReader();
-        while (sdr4000.Read()){ 
-            lanmu1id= sdr4000["lanmu1id"].ToString().Trim(); 
+        SqlCommand cmdlanmu = new SqlCommand(ss, mycon);
+        cmdlanmu.Parameters.AddWithValue("@name", skw);
+        cmdlanmu.Parameters.AddWithValue("@prid", prid);
+        SqlDataReader sdrlanmu = cmdlanmu.ExecuteReader();
+        while (sdrlanmu.Read()){ 
+            lanmu1id= sdrlanmu["lanmu1id"].ToString().Trim(); 
         }
-        sdr4000.Close();
+        sdrlanmu.Close();
 
         mycon.Close();
 
@@ -280,25 +278,25 @@ public partial class admin_admin_wdsearch : System.Web.UI.Page{
         String prid = "";
         ss = "SELECT * FROM lanmu where name=@name and prid='0'";
  
-        SqlCommand cmd4000 = new SqlCommand(ss, mycon);
-        cmd4000.Parameters.AddWithValue("@name", DropDownList1.SelectedItem.ToString());
+        SqlCommand cmdlanmu1 = new SqlCommand(ss, mycon);
+        cmdlanmu1.Parameters.AddWithValue("@name", DropDownList1.SelectedItem.ToString());
         mycon.Open(); 
-        SqlDataReader sdr4000 = cmd4000.ExecuteReader();
-        while (sdr4000.Read()){ 
-            prid= sdr4000["lanmu1id"].ToString().Trim(); 
+        SqlDataReader sdrlanmu1 = cmdlanmu1.ExecuteReader();
+        while (sdrlanmu1.Read()){ 
+            prid= sdrlanmu1["lanmu1id"].ToString().Trim(); 
         }
-        sdr4000.Close();
+        sdrlanmu1.Close();
 
         try {
-            SqlCommand cmd100 = new SqlCommand("select * from lanmu where prid=@prid", mycon);
-            cmd100.Parameters.AddWithValue("@prid", prid);
-            int result2 = Convert.ToInt32(cmd100.ExecuteScalar());
+            SqlCommand cmdlanmu2 = new SqlCommand("select * from lanmu where prid=@prid", mycon);
+            cmdlanmu2.Parameters.AddWithValue("@prid", prid);
+            int result2 = Convert.ToInt32(cmdlanmu2.ExecuteScalar());
             if (result2 > 0){
                 DropDownList2.Visible = true;
-                SqlDataAdapter da100 = new SqlDataAdapter(cmd100);
-                DataSet ds100 = new DataSet();
-                da100.Fill(ds100, "lanmu");
-                DropDownList2.DataSource = ds100.Tables["lanmu"].DefaultView;
+                SqlDataAdapter da2 = new SqlDataAdapter(cmdlanmu2);
+                DataSet ds2 = new DataSet();
+                da2.Fill(ds2, "lanmu");
+                DropDownList2.DataSource = ds2.Tables["lanmu"].DefaultView;
                 DropDownList2.DataValueField = "lanmu1id";
                 DropDownList2.DataTextField = "name";
                 DropDownList2.DataBind();
