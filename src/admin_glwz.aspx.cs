@@ -297,9 +297,9 @@ public class admin_admin_glwz : System.Web.UI.Page
     protected void Button6_Click(object sender, EventArgs e)
     {
        
-        string BargainSQL;
+        string sql;
         string lmname;
-        string lmd1id = "", lmd2id = "";
+        string lanmu1id = "", prid = "";
         string connectionString = WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
 
         SqlConnection con = new SqlConnection(connectionString);
@@ -310,35 +310,35 @@ public class admin_admin_glwz : System.Web.UI.Page
         SqlDataReader dr1 = cmd11.ExecuteReader();
         while (dr1.Read())
         {
-            lmd2id = dr1["lanmu1id"].ToString().Trim();
+            prid = dr1["lanmu1id"].ToString().Trim();
         }
         dr1.Close();
         SqlCommand cmd2 = new SqlCommand("select * from lanmu where prid=@prid", con);
-        cmd2.Parameters.AddWithValue("@prid", lmd2id);
+        cmd2.Parameters.AddWithValue("@prid", prid);
         int result2 = Convert.ToInt32(cmd2.ExecuteScalar());
         if (result2 > 0)
         {
-            BargainSQL = "SELECT * FROM lanmu where name=@name and prid=@prid";
+            sql = "SELECT * FROM lanmu where name=@name and prid=@prid";
             lmname = DropDownList2.SelectedItem.ToString();
         }
         else
         {
-            BargainSQL = "SELECT * FROM lanmu where name=@name and prid='0'";
+            sql = "SELECT * FROM lanmu where name=@name and prid='0'";
             lmname = DropDownList1.SelectedItem.ToString();
         }
 
-        SqlCommand cmd1 = new SqlCommand(BargainSQL, con);
+        SqlCommand cmd1 = new SqlCommand(sql, con);
         cmd1.Parameters.AddWithValue("@name", lmname);
-        cmd1.Parameters.AddWithValue("@prid", lmd2id);
+        cmd1.Parameters.AddWithValue("@prid", prid);
       
         SqlDataReader dr2 = cmd1.ExecuteReader();
         while (dr2.Read())
         {
-            lmd1id = dr2["lanmu1id"].ToString().Trim();
+            lanmu1id = dr2["lanmu1id"].ToString().Trim();
         }
         dr2.Close();
         con.Close();
-        Response.Redirect("admin_lmsearch.aspx?lanmu1id=" + lmd1id);
+        Response.Redirect("admin_lmsearch.aspx?lanmu1id=" + lanmu1id);
 
     }
     protected void DropDownList1_SelectedIndexChanged(object sender, EventArgs e)
