@@ -79,7 +79,6 @@ public partial class admin_admin_xgwz : System.Web.UI.Page
                     while (sdr2.Read()) // 获取数据并且添加数据
                     {
                         sqlprlanmu1 = sdr2["prid"].ToString().Trim();
-                        string strlmname= sdr2["name"].ToString().Trim();
                     }
                     sdr2.Close();
                     //创建SQL语句字符串对象
@@ -157,7 +156,7 @@ public partial class admin_admin_xgwz : System.Web.UI.Page
 
         string id = Request.QueryString["id"];
             string str;
-            string v_cc="";
+            string v_lanmu1id="";
             string v_lanmu="";
                 string prlanmu="";
                 string lanmug="";
@@ -176,14 +175,14 @@ public partial class admin_admin_xgwz : System.Web.UI.Page
 
                 while (sdr1.Read())// 获取lanmu1id值
                 {
-                    v_cc = sdr1["lanmu1id"].ToString().Trim();
+                    v_lanmu1id = sdr1["lanmu1id"].ToString().Trim();
                 }
 
                 sdr1.Close();
-                SqlCommand xzxz = new SqlCommand("select * from lanmu where prid=@prid", Conn);
-                xzxz.Parameters.AddWithValue("@prid", v_cc);
-int ss= Convert.ToInt32(xzxz.ExecuteScalar());
-        if (ss > 0)
+                SqlCommand cmdlanmu2 = new SqlCommand("select * from lanmu where prid=@prid", Conn);
+                cmdlanmu2.Parameters.AddWithValue("@prid", v_lanmu1id);
+int lanmu2count= Convert.ToInt32(cmdlanmu2.ExecuteScalar());
+        if (lanmu2count > 0)
         {
 
                     str = "SELECT * FROM lanmu where name=@name and prid=@prid";
@@ -201,7 +200,7 @@ prlanmu = DropDownList1.SelectedItem.ToString();
 
                     SqlCommand allllanmu = new SqlCommand(str, Conn);
                     allllanmu.Parameters.AddWithValue("@name", lanmug);
-                    allllanmu.Parameters.AddWithValue("@prid", v_cc);
+                    allllanmu.Parameters.AddWithValue("@prid", v_lanmu1id);
 
                     SqlDataReader sdr2 = allllanmu.ExecuteReader();//执行SQL语句
 
@@ -260,7 +259,7 @@ prlanmu = DropDownList1.SelectedItem.ToString();
         SqlConnection Conn = new SqlConnection(ConnStr);//创建SqlConnection对象Conn,并连接初始化
 
         string cmdstr;
-        string v_cc = "";
+        string v_lanmu1id = "";
         //创建新的SQL语句组件对象
         cmdstr = "SELECT * FROM lanmu where name=@name and prid='0'";
         SqlCommand cmd2 = new SqlCommand(cmdstr, Conn);
@@ -272,7 +271,7 @@ prlanmu = DropDownList1.SelectedItem.ToString();
 
         while (sdr.Read())// 获取栏目id
         {
-            v_cc = sdr["lanmu1id"].ToString().Trim();
+            v_lanmu1id = sdr["lanmu1id"].ToString().Trim();
         }
         sdr.Close();
 
@@ -282,9 +281,9 @@ prlanmu = DropDownList1.SelectedItem.ToString();
             string sqlcmd = "select * from lanmu where prid=@prid"; // 这是查询语句，根据需要自己修改
 
             SqlCommand allllanmu = new SqlCommand(sqlcmd, Conn);
-            allllanmu.Parameters.AddWithValue("@prid", v_cc);
-            int ss= Convert.ToInt32(allllanmu.ExecuteScalar());
-            if (ss > 0)
+            allllanmu.Parameters.AddWithValue("@prid", v_lanmu1id);
+            int lanmu2count= Convert.ToInt32(allllanmu.ExecuteScalar());
+            if (lanmu2count > 0)
             {
                 DropDownList2.Visible = true;
                 //创建SQLDataAdapter组件，用来运行SQL语句

@@ -45,8 +45,8 @@ public partial class admin_admin_tjwz : System.Web.UI.Page
                         string sql2 = "select * from lanmu where prid=@prid";
                         SqlCommand cmd2 = new SqlCommand(sql2, conn);
                         cmd2.Parameters.AddWithValue("@prid", lanmu1id);
-                        int UploadManagecount = Convert.ToInt32(cmd2.ExecuteScalar());//判断有次类栏目
-                        if (UploadManagecount > 0)
+                        int lanmu2count = Convert.ToInt32(cmd2.ExecuteScalar());//判断有次类栏目
+                        if (lanmu2count > 0)
                         {
                             DropDownList2.Visible = true;
                             SqlDataAdapter da2 = new SqlDataAdapter(cmd2);
@@ -108,11 +108,11 @@ public partial class admin_admin_tjwz : System.Web.UI.Page
                               + DateTime.Now.Minute.ToString()
                               + DateTime.Now.Second.ToString()
                               + DateTime.Now.Millisecond.ToString();
-            string saveExtension = saveName + fileExtension;
+            string saveFileName = saveName + fileExtension;
             if ((filetype == "image/pjpeg" || filetype == "image/jpeg") && (fileExtension.ToLower() == ".jpg" || fileExtension.ToLower() == ".jpeg"))
             {
-                FileUpload1.SaveAs(Server.MapPath("pic_up") + "/" + saveExtension);
-                Tbimg.Text = saveExtension;
+                FileUpload1.SaveAs(Server.MapPath("pic_up") + "/" + saveFileName);
+                Tbimg.Text = saveFileName;
             }
             else
             {
@@ -150,10 +150,10 @@ public partial class admin_admin_tjwz : System.Web.UI.Page
         string sql2 = "select * from lanmu where prid=@prid";
         SqlCommand cmd2 = new SqlCommand(sql2, conn);
         cmd2.Parameters.AddWithValue("@prid", lanmu1id);
-        int UploadManagecount = Convert.ToInt32(cmd2.ExecuteScalar());
+        int lanmu2count = Convert.ToInt32(cmd2.ExecuteScalar());
         string strSql;
         string lanmuname;
-        if (UploadManagecount > 0)
+        if (lanmu2count > 0)
         {
             strSql = "SELECT * FROM lanmu where name=@name and prid=@prid";
             lanmuname = DropDownList2.SelectedItem.ToString();
@@ -235,8 +235,8 @@ public partial class admin_admin_tjwz : System.Web.UI.Page
             string sql2 = "select * from lanmu where prid=@prid";
             SqlCommand cmd2 = new SqlCommand(sql2, conn);
             cmd2.Parameters.AddWithValue("@prid", lanmu1id);
-            int UploadManagecount = Convert.ToInt32(cmd2.ExecuteScalar());
-            if (UploadManagecount > 0)
+            int lanmu2count = Convert.ToInt32(cmd2.ExecuteScalar());
+            if (lanmu2count > 0)
             {
                 DropDownList2.Visible = true;
                 SqlDataAdapter da2 = new SqlDataAdapter(cmd2);
