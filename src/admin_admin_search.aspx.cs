@@ -48,9 +48,9 @@ public partial class admin_admin_search : System.Web.UI.Page
                         if (readnum2 > 0)
                         {
                             this.DropDownList2.Visible = true;
-                            SqlDataAdapter mydataset = new SqlDataAdapter(mylmkm2);
+                            SqlDataAdapter myadapter = new SqlDataAdapter(mylmkm2);
                             DataSet mydataset1 = new DataSet();
-                            mydataset.Fill(mydataset1, "lanmu1");
+                            myadapter.Fill(mydataset1, "lanmu1");
                             this.DropDownList2.DataSource = mydataset1.Tables["lanmu1"].DefaultView;
                             this.DropDownList2.DataValueField = "lanmu1id";
                             this.DropDownList2.DataTextField = "name";
@@ -63,9 +63,9 @@ public partial class admin_admin_search : System.Web.UI.Page
                         }
 
                         SqlCommand mylmkm = new SqlCommand("select * from lanmu where prid='0'", myConnection);
-                        SqlDataAdapter mydataset2 = new SqlDataAdapter(mylmkm);
+                        SqlDataAdapter myadapter2 = new SqlDataAdapter(mylmkm);
                         DataSet mydataset3 = new DataSet();
-                        mydataset2.Fill(mydataset3, "lanmu1");
+                        myadapter2.Fill(mydataset3, "lanmu1");
                         this.DropDownList1.DataSource = mydataset3.Tables["lanmu1"].DefaultView;
                         this.DropDownList1.DataValueField = "lanmu1id";
                         this.DropDownList1.DataTextField = "name";
@@ -107,9 +107,9 @@ public partial class admin_admin_search : System.Web.UI.Page
         SqlCommand myCommand = new SqlCommand("select * from wenzhang where lanmu=@lanmu ORDER BY id DESC", myConnection);
         myCommand.Parameters.Add("@lanmu", lanmu1 ?? "");
         myConnection.Open();
-        SqlDataAdapter mydataset = new SqlDataAdapter(myCommand);
+        SqlDataAdapter myadapter = new SqlDataAdapter(myCommand);
         DataSet mydataset1 = new DataSet();
-        mydataset.Fill(mydataset1, AspNetPager1.PageSize * (AspNetPager1.CurrentPageIndex - 1), AspNetPager1.PageSize, "wenzhang");
+        myadapter.Fill(mydataset1, AspNetPager1.PageSize * (AspNetPager1.CurrentPageIndex - 1), AspNetPager1.PageSize, "wenzhang");
         GridView1.DataSource = mydataset1.Tables["wenzhang"];
         GridView1.DataBind();
         myConnection.Close();
@@ -338,9 +338,9 @@ public partial class admin_admin_search : System.Web.UI.Page
             if (readnum > 0)
             {
                 this.DropDownList2.Visible = true;
-                SqlDataAdapter mydataset = new SqlDataAdapter(mylmkm);
+                SqlDataAdapter myadapter = new SqlDataAdapter(mylmkm);
                 DataSet mydataset1 = new DataSet();
-                mydataset.Fill(mydataset1, "lanmu");
+                myadapter.Fill(mydataset1, "lanmu");
                 this.DropDownList2.DataSource = mydataset1.Tables["lanmu"].DefaultView;
                 this.DropDownList2.DataValueField = "lanmu1id";
                 this.DropDownList2.DataTextField = "name";
