@@ -56,7 +56,7 @@ public partial class admin_admin_tjzh : System.Web.UI.Page
     }
     protected void Button1_Click(object sender, EventArgs e)
     {
-        string name = TextBox1.Text.ToString(); 
+        string name = TextBox1.Text; 
         string csname = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString; 
         SqlConnection myConn = new SqlConnection(csname);
         //查询是否有相同的用户名
@@ -74,7 +74,7 @@ public partial class admin_admin_tjzh : System.Web.UI.Page
         {
             string time;
             time = System.DateTime.Now.ToString();
-            string pw = MD5(TextBox2.Text.ToString());
+            string pw = MD5(TextBox2.Text);
             SqlConnection myConn2 = new SqlConnection(csname);
             try
             {

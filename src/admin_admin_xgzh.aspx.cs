@@ -66,7 +66,7 @@ public partial class admin_admin_xgzh : System.Web.UI.Page
     {
         try
         {
-            string pwd = MD5(this.TextBox1.Text.ToString());
+            string pwd = MD5(this.TextBox1.Text);
             string ConnectionString = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
             SqlConnection myConnection = new SqlConnection(ConnectionString);
             string sql = "UPDATE admin SET Password = @Password WHERE adminid = @adminid";

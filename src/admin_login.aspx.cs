@@ -54,15 +54,15 @@ public partial class admin_admin_login : System.Web.UI.Page
     {
 
       
-        String pass = MD5(TextBox2.Text.ToString());
+        String pass = MD5(TextBox2.Text);
 
        
         string strConnection = System.Web.Configuration.WebConfigurationManager.ConnectionStrings["Pubs"].ConnectionString;
         SqlConnection conn = new SqlConnection(strConnection);
 
 
-        String yayanz = Session["text1"] as String;
-        if (yayanz == TextBox3.Text)
+        String yanzhengma = Session["text1"] as String;
+        if (yanzhengma == TextBox3.Text)
         {
             try
             {

@@ -12,7 +12,7 @@ public partial class admin_admin_xglanmu2 : System.Web.UI.Page
 {
     protected void Page_Load(object sender, EventArgs e)
     {
-        String lanmu2id = Request.QueryString["lanmu1id"];
+        String lanmu1id = Request.QueryString["lanmu1id"];
         System.Web.HttpCookie cookie = Request.Cookies["gwd"];
         if (cookie != null)
         {
@@ -34,7 +34,7 @@ public partial class admin_admin_xglanmu2 : System.Web.UI.Page
                     try
                     {
                         SqlCommand cmd1 = new SqlCommand(strsql, conn);
-                        cmd1.Parameters.Add("@lanmu1id", lanmu2id ?? "");
+                        cmd1.Parameters.Add("@lanmu1id", lanmu1id ?? "");
                         conn.Open();
                         SqlDataReader sdr = cmd1.ExecuteReader();
                         while (sdr.Read())
